@@ -1,0 +1,9 @@
+/// <summary>
+/// Has no members and serves only as a placeholder type.
+/// </summary>
+public sealed class DeviceStub
+{
+    public DeviceStub()
+    {
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+
+/// <summary>
+/// This class implement functionality to calculate the FNV-1a hash value of a given string
+/// </summary>
+internal sealed class HashHelper
+{
+    internal static uint ComputeHash(String str)
+    {
+        uint crc = 0;
+        if (str != null)
+        {
+            crc = 0x811C9DC5;
+
+            // The multiply is meant to wrap modulo 2^32, so unchecked keeps it from throwing under
+            // checked builds.
+            unchecked
+            {
+                for (int i = 0; i < str.Length; i++)
+                {
+                    crc = ((uint)str[i] ^ crc) * 0x01000193;
+
+                }
+            }
+        }
+        return crc;
+    }
+}
