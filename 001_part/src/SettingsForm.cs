@@ -101,7 +101,7 @@ public sealed class SettingsForm : TwForm
         // 
         // ContainterForm
         // 
-        ((BelreTo.Forms.SizableForm)this).ContainterForm.Size = new System.Drawing.Size(675, 287);
+        this.ContainterForm.Size = new System.Drawing.Size(675, 287);
         // 
         // labelSelectedPath
         // 
@@ -241,7 +241,7 @@ public sealed class SettingsForm : TwForm
         this.Name = "settingsForm";
         this.Text = "Configuration setting";
         this.Load += new System.EventHandler(this.settingsForm_Load);
-        this.Controls.SetChildIndex(((BelreTo.Forms.SizableForm)this).ContainterForm, 0);
+        this.Controls.SetChildIndex(this.ContainterForm, 0);
         this.Controls.SetChildIndex(this.labelSelectedPath, 0);
         this.Controls.SetChildIndex(this.textBoxPath, 0);
         this.Controls.SetChildIndex(this.buttonBrowsePath, 0);

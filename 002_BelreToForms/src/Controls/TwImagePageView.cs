@@ -1,0 +1,6 @@
+namespace BelreTo.Controls
+{
+  public class TwImagePageView : TwPageView
+  {
+  }
+}

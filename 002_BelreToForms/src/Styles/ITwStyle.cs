@@ -1,0 +1,10 @@
+using System.Drawing;
+
+namespace BelreTo.Styles
+{
+  public interface ITwStyle
+  {
+    Color GetControlForeColor();
+    Color GetControlHighlightColor();
+  }
+}
