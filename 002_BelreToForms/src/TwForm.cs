@@ -148,6 +148,8 @@ namespace BelreTo.Forms
     protected override void OnLoad(EventArgs e)
     {
       base.OnLoad(e);
+      // Font autoscaling resizes the container after the form, so it is fitted again here.
+      UpdateFormSize();
       windowIcon.Visible = ShowIcon;
       UpdateControlsScaling();
       formMinimizeButton.Visible = MinimizeBox;

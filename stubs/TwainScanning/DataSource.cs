@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Globalization;
 using System.Linq;
@@ -104,18 +103,16 @@ namespace TwainScanning
             bmp.SetResolution(dpiX, dpiY);
             using (var g = Graphics.FromImage(bmp))
             using (var ink = new SolidBrush(type == TwPixelType.RGB ? Color.DarkBlue : Color.Black))
-            using (var big = new Font(FontFamily.GenericSansSerif, 36, FontStyle.Bold))
-            using (var small = new Font(FontFamily.GenericSansSerif, 14))
-            using (var pen = new Pen(Color.Black, 0.02f))
+            using (var band = new SolidBrush(type == TwPixelType.RGB ? Color.OrangeRed : type == TwPixelType.Gray ? Color.DarkGray : Color.Black))
+            using (var big = new Font(FontFamily.GenericSansSerif, dpiY / 2, FontStyle.Bold, GraphicsUnit.Pixel))
+            using (var small = new Font(FontFamily.GenericSansSerif, dpiY / 5, GraphicsUnit.Pixel))
+            using (var pen = new Pen(Color.Black, Math.Max(1, dpiX / 50)))
             {
                 g.Clear(Color.White);
-                g.PageUnit = GraphicsUnit.Inch;
-                if (type != TwPixelType.BW)
-                    using (var band = new LinearGradientBrush(new PointF(0, 0), new PointF(inches.Width, 0), type == TwPixelType.RGB ? Color.OrangeRed : Color.DimGray, Color.White))
-                        g.FillRectangle(band, 0.5f, 2.2f, inches.Width - 1, 0.6f);
-                g.DrawRectangle(pen, 0.25f, 0.25f, inches.Width - 0.5f, inches.Height - 0.5f);
-                g.DrawString($"Page {number}", big, ink, 0.5f, 0.5f);
-                g.DrawString($"{Name}, {sheet}, {type}, {dpiX}x{dpiY} dpi", small, ink, 0.5f, 1.5f);
+                g.DrawRectangle(pen, dpiX / 4, dpiY / 4, bmp.Width - dpiX / 2, bmp.Height - dpiY / 2);
+                g.DrawString($"Page {number}", big, ink, dpiX / 2, dpiY / 2);
+                g.DrawString($"{Name}, {sheet}, {type}, {dpiX}x{dpiY} dpi", small, ink, dpiX / 2, dpiY * 1.3f);
+                g.FillRectangle(band, dpiX / 2, dpiY * 2, bmp.Width - dpiX, dpiY / 2);
             }
             if (type == TwPixelType.RGB)
                 return bmp;

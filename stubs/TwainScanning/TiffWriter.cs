@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 namespace TwainScanning.Collectors
@@ -38,52 +39,46 @@ namespace TwainScanning.Collectors
 
         public static void Write(IList<Bitmap> pages, string path, CompressionType compression)
         {
+            bool fax = compression == CompressionType.Ccitt4 || compression == CompressionType.Rle;
+            uint scheme = compression == CompressionType.Lzw ? 5u : compression == CompressionType.Ccitt4 ? 4u : fax ? 2u : 1u;
             using (var f = new BinaryWriter(File.Create(path)))
             {
+                uint Pos() => (uint)f.BaseStream.Position;
                 f.Write(0x002A4949);
-                long link = 4;
+                uint link = Pos();
                 f.Write(0);
                 foreach (var page in pages)
                 {
-                    bool bilevel = compression == CompressionType.Ccitt4 || compression == CompressionType.Rle || page.PixelFormat == PixelFormat.Format1bppIndexed;
+                    bool bilevel = fax || page.PixelFormat == PixelFormat.Format1bppIndexed;
                     bool gray = !bilevel && page.PixelFormat == PixelFormat.Format8bppIndexed;
-                    int w = page.Width, h = page.Height, spp = bilevel || gray ? 1 : 3, bps = bilevel ? 1 : 8;
-                    int rowBytes = (w * spp * bps + 7) / 8;
+                    int w = page.Width, h = page.Height, spp = bilevel || gray ? 1 : 3, rowBytes = bilevel ? (w + 7) / 8 : w * spp;
                     var rows = Rows(page, bilevel, gray, rowBytes);
-                    var data = compression == CompressionType.Lzw ? Lzw(rows)
-                        : compression == CompressionType.Ccitt4 || compression == CompressionType.Rle ? Fax(rows, w, h, rowBytes, compression == CompressionType.Ccitt4)
-                        : rows;
-                    uint dataPos = (uint)f.BaseStream.Position;
+                    var data = scheme == 5 ? Lzw(rows) : fax ? Fax(rows, w, h, rowBytes, scheme == 4) : rows;
+                    uint dataPos = Pos();
                     f.Write(data);
-                    f.Write(new byte[f.BaseStream.Position % 2]);
-                    uint resPos = (uint)f.BaseStream.Position;
-                    foreach (var dpi in new[] { page.HorizontalResolution, page.VerticalResolution })
-                    {
-                        f.Write((uint)Math.Round(dpi * 100));
-                        f.Write(100u);
-                    }
-                    uint bpsPos = (uint)f.BaseStream.Position;
+                    f.Write(new byte[Pos() % 2]);
+                    uint resPos = Pos();
+                    f.Write(new[] { (uint)Math.Round(page.HorizontalResolution * 100), 100u, (uint)Math.Round(page.VerticalResolution * 100), 100u }.SelectMany(BitConverter.GetBytes).ToArray());
                     f.Write(new byte[] { 8, 0, 8, 0, 8, 0 });
-                    uint ifd = (uint)f.BaseStream.Position;
+                    uint ifd = Pos();
                     f.Seek((int)link, SeekOrigin.Begin);
                     f.Write(ifd);
                     f.Seek((int)ifd, SeekOrigin.Begin);
-                    var tags = new uint[,]
+                    var tags = new uint[]
                     {
-                        { 256, 4, 1, (uint)w }, { 257, 4, 1, (uint)h }, { 258, 3, (uint)spp, spp == 3 ? bpsPos : (uint)bps },
-                        { 259, 3, 1, compression == CompressionType.Lzw ? 5u : compression == CompressionType.Ccitt4 ? 4u : compression == CompressionType.Rle ? 2u : 1u },
-                        { 262, 3, 1, bilevel ? 0u : gray ? 1u : 2u }, { 273, 4, 1, dataPos }, { 277, 3, 1, (uint)spp },
-                        { 278, 4, 1, (uint)h }, { 279, 4, 1, (uint)data.Length }, { 282, 5, 1, resPos }, { 283, 5, 1, resPos + 8 }, { 296, 3, 1, 2 },
+                        256, 4, 1, (uint)w, 257, 4, 1, (uint)h, 258, 3, (uint)spp, spp == 3 ? resPos + 16 : bilevel ? 1u : 8u,
+                        259, 3, 1, scheme, 262, 3, 1, bilevel ? 0u : gray ? 1u : 2u, 273, 4, 1, dataPos, 277, 3, 1, (uint)spp,
+                        278, 4, 1, (uint)h, 279, 4, 1, (uint)data.Length, 282, 5, 1, resPos, 283, 5, 1, resPos + 8, 296, 3, 1, 2,
                     };
-                    f.Write((ushort)tags.GetLength(0));
-                    for (int i = 0; i < tags.GetLength(0); i++)
+                    f.Write((ushort)(tags.Length / 4));
+                    for (int i = 0; i < tags.Length; i += 4)
                     {
-                        f.Write((ushort)tags[i, 0]);
-                        f.Write((ushort)tags[i, 1]);
-                        f.Write(tags[i, 2]);
-                        f.Write(tags[i, 1] == 3 && tags[i, 2] == 1 ? tags[i, 3] & 0xFFFF : tags[i, 3]);
+                        f.Write((ushort)tags[i]);
+                        f.Write((ushort)tags[i + 1]);
+                        f.Write(tags[i + 2]);
+                        f.Write(tags[i + 3]);
                     }
-                    link = f.BaseStream.Position;
+                    link = Pos();
                     f.Write(0);
                 }
             }
@@ -118,25 +113,16 @@ namespace TwainScanning.Collectors
                 for (int i = length - 1; i >= 0; i--)
                 {
                     acc = acc << 1 | (value >> i & 1);
-                    if (++count == 8)
-                    {
-                        ms.WriteByte((byte)acc);
-                        acc = count = 0;
-                    }
+                    if (++count < 8)
+                        continue;
+                    ms.WriteByte((byte)acc);
+                    acc = count = 0;
                 }
             }
 
-            public void Write(string code)
-            {
-                foreach (char c in code)
-                    Write(c - '0', 1);
-            }
+            public void Write(string code) => Write(Convert.ToInt32(code, 2), code.Length);
 
-            public void Align()
-            {
-                while (count != 0)
-                    Write(0, 1);
-            }
+            public void Align() => Write(0, (8 - count) % 8);
 
             public byte[] ToArray()
             {
@@ -207,10 +193,7 @@ namespace TwainScanning.Collectors
                 (reference, line) = (line, reference);
             }
             if (g4)
-            {
-                bits.Write(1, 12);
-                bits.Write(1, 12);
-            }
+                bits.Write(0x001001, 24);
             return bits.ToArray();
         }
 
