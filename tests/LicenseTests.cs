@@ -40,9 +40,9 @@ public sealed class LicenseTests : AgentTest
             using (var page = new PageClient(agent.Port))
             {
                 var reply = page.Ask(new { MessageType = "LoadConfiguration", CompanyName = Company, Config = ConfigHex(DateTime.Now.AddDays(-3), "x") });
-                Assert.Equal("RequestLicense", reply["MessageType"]);
+                Assert.Equal("RequestLicense", (string)reply["MessageType"]);
                 Assert.False((bool)reply["Licensed"]);
-                Assert.Equal("415313538", reply["Message"]);
+                Assert.Equal("415313538", (string)reply["Message"]);
 
                 page.SetFeeder(new { XferCount = 1, XResolution = 75, YResolution = 75 });
                 page.Send(new { MessageType = "Scan", ScannedFileSettings = new { FileName = "one.bmp" } });

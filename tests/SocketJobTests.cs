@@ -47,10 +47,10 @@ public sealed class SocketJobTests : AgentTest
         using (var page = new PageClient(agent.Port))
         {
             var reply = page.Ask(new { MessageType = "RequestScanners", EventId = "e1" });
-            Assert.Equal("FoundScanners", reply["MessageType"]);
+            Assert.Equal("FoundScanners", (string)reply["MessageType"]);
             Assert.Equal(2, reply["Scanners"].Count());
             Assert.False(string.IsNullOrEmpty((string)reply["ConfigVar"]));
-            Assert.Equal("e1", reply["EventId"]);
+            Assert.Equal("e1", (string)reply["EventId"]);
         }
     }
 
@@ -62,7 +62,7 @@ public sealed class SocketJobTests : AgentTest
             var feeder = DeviceService.GetScanners()[1];
             var asked = (JObject)page.Ask(new { MessageType = "EnumerateCapabilities", DeviceName = feeder, CapNames = new[] { "XResolution", "IPixelType" } })["Capabilities"];
             Assert.Equal(new[] { "IPixelType", "XResolution" }, asked.Properties().Select(p => p.Name).OrderBy(n => n));
-            Assert.Contains(asked["XResolution"]["Current"], asked["XResolution"]["Supported"]);
+            Assert.Contains((float)asked["XResolution"]["Current"], asked["XResolution"]["Supported"].Values<float>());
             Assert.NotNull(asked["XResolution"]["Default"]);
 
             var all = (JObject)page.Ask(new { MessageType = "EnumerateCapabilities", DeviceName = feeder })["Capabilities"];
@@ -78,7 +78,7 @@ public sealed class SocketJobTests : AgentTest
             var feeder = DeviceService.GetScanners()[1];
             page.SetFeeder(new { XResolution = 150, YResolution = 150, DuplexEnabled = true, XferCount = 4 });
             var current = page.Ask(new { MessageType = "RequestCapabilities", DeviceName = feeder, EventId = "c1" });
-            Assert.Equal("ReceivedCapabilities", current["MessageType"]);
+            Assert.Equal("ReceivedCapabilities", (string)current["MessageType"]);
             Assert.Equal(150f, (float)current["Capabilities"]["XResolution"]);
             Assert.True((bool)current["Capabilities"]["DuplexEnabled"]);
             Assert.Equal(4, (int)current["Capabilities"]["XferCount"]);
@@ -97,13 +97,13 @@ public sealed class SocketJobTests : AgentTest
         {
             page.SetFeeder(new { DuplexEnabled = false, XferCount = 2 });
             var image = page.Ask(ScanMessage("doc.pdf", true));
-            Assert.Equal("ShowScannedImage", image["MessageType"]);
-            Assert.Equal("doc.pdf", image["FileName"]);
+            Assert.Equal("ShowScannedImage", (string)image["MessageType"]);
+            Assert.Equal("doc.pdf", (string)image["FileName"]);
             using (var pdf = PdfReader.Open(new MemoryStream(Convert.FromBase64String((string)image["Data"])), PdfDocumentOpenMode.Import))
             {
                 Assert.Equal(2, pdf.PageCount);
             }
-            Assert.Equal("ScanFinished", page.Next()["MessageType"]);
+            Assert.Equal("ScanFinished", (string)page.Next()["MessageType"]);
         }
     }
 
@@ -117,9 +117,9 @@ public sealed class SocketJobTests : AgentTest
             for (int index = 0; index < 2; index++)
             {
                 var image = page.Ask(ScanMessage("page.jpg", false));
-                Assert.Equal("page_1.jpg", image["FileName"]);
-                Assert.Equal("page_2.jpg", page.Next()["FileName"]);
-                Assert.Equal("ScanFinished", page.Next()["MessageType"]);
+                Assert.Equal("page_1.jpg", (string)image["FileName"]);
+                Assert.Equal("page_2.jpg", (string)page.Next()["FileName"]);
+                Assert.Equal("ScanFinished", (string)page.Next()["MessageType"]);
                 using (var bitmap = new Bitmap(new MemoryStream(Convert.FromBase64String((string)image["Data"]))))
                 {
                     widths[index] = bitmap.Width;
@@ -140,7 +140,7 @@ public sealed class SocketJobTests : AgentTest
             page.Send(ScanMessage("p.png", false));
             Assert.Equal(new[] { "p_1.png", "p_2.png", "p_3.png" }, new[] { page.Next(), page.Next(), page.Next() }.Select(r => (string)r["FileName"]));
             var finished = page.Next();
-            Assert.Equal("ScanFinished", finished["MessageType"]);
+            Assert.Equal("ScanFinished", (string)finished["MessageType"]);
             Assert.False(string.IsNullOrEmpty((string)finished["Limit"]));
         }
     }
@@ -164,9 +164,9 @@ public sealed class SocketJobTests : AgentTest
         using (var page = new PageClient(agent.Port))
         {
             var badName = page.Ask(ScanMessage("x.docx", false));
-            Assert.Equal("ShowServerError", badName["MessageType"]);
-            Assert.Equal("Error during Scan: '.docx'", badName["Message"]);
-            Assert.Equal("Error during Scan: '.png'", page.Ask(ScanMessage("x.png", true))["Message"]);
+            Assert.Equal("ShowServerError", (string)badName["MessageType"]);
+            Assert.Equal("Error during Scan: '.docx'", (string)badName["Message"]);
+            Assert.Equal("Error during Scan: '.png'", (string)page.Ask(ScanMessage("x.png", true))["Message"]);
 
             var noDevice = page.Ask(ScanMessage("x.pdf", true));
             Assert.StartsWith("Scan Error: ", (string)noDevice["Message"]);
@@ -188,10 +188,10 @@ public sealed class SocketJobTests : AgentTest
         {
             page.SetFeeder(new { XferCount = 2, DuplexEnabled = false, XResolution = 75, YResolution = 75 });
             var file = page.Ask(new { MessageType = "DownloadMode", DownloadMode = "singleFile", EventId = "d1", ScannedFileSettings = new { FileName = "kept.pdf", IsMultiPageFile = true, Pages = "1-2" } });
-            Assert.Equal("ShowScannedForAction", file["MessageType"]);
+            Assert.Equal("ShowScannedForAction", (string)file["MessageType"]);
             Assert.Equal(File.ReadAllBytes(Path.Combine(folder, "kept.pdf")), Convert.FromBase64String((string)file["Data"]));
             var closing = page.Next();
-            Assert.Equal("1-2", closing["Pages"]);
+            Assert.Equal("1-2", (string)closing["Pages"]);
             Assert.True((bool)closing["IsMultiPageFile"]);
 
             var tempFiles = Directory.GetFiles(Path.GetTempPath(), "*.bmp").Length;

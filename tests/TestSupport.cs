@@ -85,7 +85,7 @@ public sealed class PageClient : IDisposable
         socket.Log.Output = (data, file) => { };
         socket.OnMessage += (sender, e) => replies.Add(JObject.Parse(e.Data));
         socket.Connect();
-        Assert.Equal("IsAlive", Next()["MessageType"]);
+        Assert.Equal("IsAlive", (string)Next()["MessageType"]);
     }
 
     public JObject Next()
