@@ -28,17 +28,25 @@ public sealed class SocketJobTests : AgentTest
         return new { MessageType = "Scan", EventId = "s1", ScannedFileSettings = new { FileName = fileName, IsMultiPageFile = multiPage, ImageQuality = 80, PdfProtection = protection } };
     }
 
+    /// <summary>
+    /// The count once the closes of earlier clients have reached the server.
+    /// </summary>
+    private static int SettledConnections(int expected)
+    {
+        for (int wait = 0; wait < 50 && SessionManager.CountConnections() != expected; wait++)
+            Thread.Sleep(100);
+        return SessionManager.CountConnections();
+    }
+
     [Fact]
     public void ServerOnFirstFreePortGreetsAndForgetsClosedConnections()
     {
-        var before = SessionManager.CountConnections();
+        Assert.Equal(0, SettledConnections(0));
         using (new PageClient(agent.Port))
         {
-            Assert.Equal(before + 1, SessionManager.CountConnections());
+            Assert.Equal(1, SessionManager.CountConnections());
         }
-        for (int wait = 0; wait < 50 && SessionManager.CountConnections() > before; wait++)
-            Thread.Sleep(100);
-        Assert.Equal(before, SessionManager.CountConnections());
+        Assert.Equal(0, SettledConnections(0));
     }
 
     [Fact]

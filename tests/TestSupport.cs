@@ -51,9 +51,13 @@ public sealed class AgentFixture : AgentTest, IDisposable
 
     public AgentFixture()
     {
-        blocker = new TcpListener(IPAddress.Loopback, 0);
+        // Two neighbours that the program counts free (it counts closing connections too), below
+        // the ephemeral range so that no connection of the test host takes them meanwhile.
+        TakenPort = 20000;
+        while (NetPortTools.FindFreePort(TakenPort, TakenPort) == 0 || NetPortTools.FindFreePort(TakenPort + 1, TakenPort + 1) == 0)
+            TakenPort += 2;
+        blocker = new TcpListener(IPAddress.Loopback, TakenPort);
         blocker.Start();
-        TakenPort = ((IPEndPoint)blocker.LocalEndpoint).Port;
         Port = TakenPort + 1;
         SaveSettings(settings => { settings.FromPort = TakenPort; settings.ToPort = TakenPort + 5; });
         new SplashForm();
