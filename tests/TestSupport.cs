@@ -45,7 +45,6 @@ public abstract class AgentTest
 /// </summary>
 public sealed class AgentFixture : AgentTest, IDisposable
 {
-    public readonly int TakenPort;
     public readonly int Port;
     private readonly TcpListener blocker;
 
@@ -53,13 +52,13 @@ public sealed class AgentFixture : AgentTest, IDisposable
     {
         // Two neighbours that the program counts free (it counts closing connections too), below
         // the ephemeral range so that no connection of the test host takes them meanwhile.
-        TakenPort = 20000;
-        while (NetPortTools.FindFreePort(TakenPort, TakenPort) == 0 || NetPortTools.FindFreePort(TakenPort + 1, TakenPort + 1) == 0)
-            TakenPort += 2;
-        blocker = new TcpListener(IPAddress.Loopback, TakenPort);
+        var takenPort = 20000;
+        while (NetPortTools.FindFreePort(takenPort, takenPort) == 0 || NetPortTools.FindFreePort(takenPort + 1, takenPort + 1) == 0)
+            takenPort += 2;
+        blocker = new TcpListener(IPAddress.Loopback, takenPort);
         blocker.Start();
-        Port = TakenPort + 1;
-        SaveSettings(settings => { settings.FromPort = TakenPort; settings.ToPort = TakenPort + 5; });
+        Port = takenPort + 1;
+        SaveSettings(settings => { settings.FromPort = takenPort; settings.ToPort = takenPort + 5; });
         new SplashForm();
     }
 
@@ -116,11 +115,6 @@ public sealed class PageClient : IDisposable
     public void SetFeeder(object twainProps)
     {
         Send(new { MessageType = "SetCapabilities", DeviceName = DeviceService.GetScanners()[1], TwainProps = twainProps });
-    }
-
-    public bool HasReply
-    {
-        get { return replies.Count > 0; }
     }
 
     public void Dispose()
