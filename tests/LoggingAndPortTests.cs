@@ -92,6 +92,11 @@ public sealed class LoggingAndPortTests : AgentTest, IDisposable
         Assert.Contains("from app", ReadLog(0));
         Assert.DoesNotContain("from other", ReadLog(0));
         Assert.DoesNotContain("from blocked", ReadLog(0));
+
+        // An empty white list lets every source through.
+        Logger.GetInstance().GetConfig().SetProfileName(string.Empty);
+        Logger.GetInstance().WriteEntry("with no white list", "other", LogLevel.High, true);
+        Assert.Contains("with no white list", ReadLog(0));
     }
 
     [Fact]

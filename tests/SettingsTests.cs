@@ -46,17 +46,20 @@ public sealed class SettingsTests : AgentTest
     }
 
     [Fact]
-    public void PortThatIsNotANumberLeavesTheDialogOpenAndTheFileUnchanged()
+    public void PortThatIsNotANumberLeavesTheDialogOpenAndTheSettingsUnchanged()
     {
-        SaveSettings(settings => settings.FromPort = 9200);
+        SaveSettings(settings => { settings.FromPort = 9200; settings.SaveLocallyFolder = "/tmp/scans"; });
         var saved = File.ReadAllText(SettingsFile);
         using (var form = new SettingsForm())
         {
             form.Show();
-            Field(form, "textBoxFromPortNum").Text = "port";
+            Field(form, "textBoxPath").Text = "/tmp/elsewhere";
+            Field(form, "textBoxFromPortNum").Text = "9300";
+            Field(form, "textBoxToPortNum").Text = "port";
             Assert.Throws<FormatException>(() => ((Button)Field(form, "buttonSettingsSave")).PerformClick());
             Assert.True(form.Visible);
         }
         Assert.Equal(saved, File.ReadAllText(SettingsFile));
+        Assert.Equal(new object[] { 9200, "/tmp/scans" }, new object[] { SettingsStore.GetSettings().FromPort, SettingsStore.GetSettings().SaveLocallyFolder });
     }
 }

@@ -34,9 +34,12 @@ internal sealed class Logger
     }
     public static Logger GetInstance()
     {
-        if (instance == null)
+        lock (syncRoot)
         {
-            instance = new Logger();
+            if (instance == null)
+            {
+                instance = new Logger();
+            }
         }
         return instance;
     }
@@ -188,13 +191,13 @@ internal sealed class Logger
                 this.config.SetDestinationFolder(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415315057), this.config.GetDestinationFolder()));
                 this.config.SetLabel(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415315015), this.config.GetLabel()));
                 this.config.SetComment(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415315030), this.config.GetComment()));
-                this.config.SetCopies(int.Parse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314979), this.config.GetCopies().ToString() ?? string.Empty)));
-                this.config.SetRetries(int.Parse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314999), this.config.GetRetries().ToString() ?? string.Empty)));
-                this.config.SetAutoSave(bool.Parse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314953), this.config.GetAutoSave().ToString() ?? string.Empty)));
-                this.config.SetShowPreview(bool.Parse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314974), this.config.GetShowPreview().ToString() ?? string.Empty)));
+                this.config.SetCopies(int.TryParse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314979), this.config.GetCopies().ToString() ?? string.Empty), out int copies) ? copies : this.config.GetCopies());
+                this.config.SetRetries(int.TryParse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314999), this.config.GetRetries().ToString() ?? string.Empty), out int retries) ? retries : this.config.GetRetries());
+                this.config.SetAutoSave(bool.TryParse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314953), this.config.GetAutoSave().ToString() ?? string.Empty), out bool autoSave) ? autoSave : this.config.GetAutoSave());
+                this.config.SetShowPreview(bool.TryParse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314974), this.config.GetShowPreview().ToString() ?? string.Empty), out bool showPreview) ? showPreview : this.config.GetShowPreview());
                 this.config.SetLevel(getLogLevel(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314930), getLevelName(this.config.GetLevel()))));
                 this.config.SetPrefix(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314942), this.config.GetPrefix()));
-                this.config.SetLocked(bool.Parse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314903), ResourceLoader.GetString(415314853))));
+                this.config.SetLocked(bool.TryParse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314903), ResourceLoader.GetString(415314853)), out bool locked) && locked);
                 this.config.SetComment(environmentVariableParse(this.config.GetComment()));
                 this.config.SetLabel(environmentVariableParse(this.config.GetLabel()));
                 fillLogValue();
@@ -301,7 +304,19 @@ internal sealed class Logger
             try
             {
                 rsa.FromXmlString(keyXml.ToString());
-                return Convert.ToBase64String(rsa.Encrypt(data, true));
+                // OAEP (SHA-1) takes at most the key's length less 42 bytes at once, so a longer
+                // text is encrypted a block at a time, each block on a line of its own.
+                int blockSize = rsa.KeySize / 8 - 42;
+                List<string> blocks = new List<string>();
+                int offset = 0;
+                do
+                {
+                    byte[] block = new byte[Math.Min(blockSize, data.Length - offset)];
+                    Array.Copy(data, offset, block, 0, block.Length);
+                    blocks.Add(Convert.ToBase64String(rsa.Encrypt(block, true)));
+                    offset += block.Length;
+                } while (offset < data.Length);
+                return string.Join(Environment.NewLine, blocks);
             }
             finally
             {
@@ -507,7 +522,11 @@ internal sealed class Logger
     {
         string extension = ResourceLoader.GetString(415317808);
         string directory = getDefaultDirPath();
-        string fileName = WindowsIdentity.GetCurrent().Name;
+        string fileName;
+        using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
+        {
+            fileName = identity.Name;
+        }
         fileName = fileName.Replace('\\', '.');
         if (plain)
         {
@@ -596,7 +615,7 @@ internal sealed class Logger
     }
     private bool isLogWhiteApp(string source)
     {
-        if (config != null && config.GetProfileName() != null)
+        if (config != null && !string.IsNullOrEmpty(config.GetProfileName()))
         {
             string[] names = config.GetProfileName().ToLower().Split(new char[] { ',' });
             foreach (var name in names)

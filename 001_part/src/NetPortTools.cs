@@ -97,13 +97,17 @@ public sealed class NetPortTools
         {
             case 0:     // NO_ERROR
             // The first call passes no buffer only to learn the required size, so 122 is the
-            // expected result here. If the table grows between the two calls, the second call
-            // fails and throws rather than retrying.
+            // expected result here. If the table grows between the calls, the buffer is made anew
+            // at the size the call reports, until it fits.
             case 122:   // ERROR_INSUFFICIENT_BUFFER，有时GetExtendedTcpTable需要2次才正确调用，这里第一次将获得需要的缓冲区大小
                 IntPtr buffTable = Marshal.AllocHGlobal(lpBuffSize);
                 try
                 {
-                    ret = GetExtendedTcpTable(buffTable, ref lpBuffSize, true, AF_INET, TCP_TABLE_CLASS.TCP_TABLE_OWNER_PID_ALL);
+                    while ((ret = GetExtendedTcpTable(buffTable, ref lpBuffSize, true, AF_INET, TCP_TABLE_CLASS.TCP_TABLE_OWNER_PID_ALL)) == 122)
+                    {
+                        Marshal.FreeHGlobal(buffTable);
+                        buffTable = Marshal.AllocHGlobal(lpBuffSize);
+                    }
                     if (ret != 0) throw new Exception("GetExtendedTcpTable error :" + ret);
 
                     var tcpRecordTable = (MIB_TCPTABLE_OWNER_PID)Marshal.PtrToStructure(buffTable, typeof(MIB_TCPTABLE_OWNER_PID));

@@ -31,8 +31,8 @@ public static class ScanSocketHost
 
         var availablePort = NetPortTools.FindFreePort(portFrom, portTo);
 
-        // Zero means no port in the range was free; the server is then never created, so
-        // StopServer would find webSocketServer still null.
+        // Zero means no port in the range was free; the server is then never created, and
+        // StopServer finds webSocketServer still null.
         if (availablePort == 0)
         {
             Logger.GetInstance().WriteEntry("Ports are unavailable", LogLevel.High);
@@ -359,6 +359,6 @@ public static class ScanSocketHost
     {
         // Connections are dropped before the server is disposed.
         SessionManager.RemoveAllConnections();
-        webSocketServer.Dispose();
+        webSocketServer?.Dispose();
     }
 }

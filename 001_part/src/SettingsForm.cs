@@ -43,6 +43,7 @@ public sealed class SettingsForm : TwForm
         {
             this.textBoxPath.Text = folderBrowserDialog.SelectedPath;
         }
+        folderBrowserDialog.Dispose();
     }
 
     private void settingsForm_Load(object sender, EventArgs e)
@@ -54,16 +55,19 @@ public sealed class SettingsForm : TwForm
     }
 
     /// <summary>
-    /// int.Parse throws on empty or non-numeric text. In that case nothing after the failing line
-    /// runs, so earlier fields may already be changed in memory but unsaved and the form stays
-    /// open. Nothing checks that the from port is not greater than the to port.
+    /// int.Parse throws on empty or non-numeric text. The numbers are parsed before any field is
+    /// stored, so a failure leaves the shared settings unchanged and the form open. Nothing checks
+    /// that the from port is not greater than the to port.
     /// </summary>
     private void buttonSettingsSave_Click(object sender, EventArgs e)
     {
+        int fromPort = int.Parse(this.textBoxFromPortNum.Text);
+        int toPort = int.Parse(this.textBoxToPortNum.Text);
+        int maxBMPResolution = int.Parse(this.textBoxMaxBMPResolution.Text);
         SettingsStore.GetSettings().SaveLocallyFolder = this.textBoxPath.Text;
-        SettingsStore.GetSettings().FromPort = int.Parse(this.textBoxFromPortNum.Text);
-        SettingsStore.GetSettings().ToPort = int.Parse(this.textBoxToPortNum.Text);
-        SettingsStore.GetSettings().MaxBMPResolution = int.Parse(this.textBoxMaxBMPResolution.Text);
+        SettingsStore.GetSettings().FromPort = fromPort;
+        SettingsStore.GetSettings().ToPort = toPort;
+        SettingsStore.GetSettings().MaxBMPResolution = maxBMPResolution;
         // Save has to come after all fields are copied, because it serializes the current shared
         // settings object.
         SettingsStore.SaveSettings();

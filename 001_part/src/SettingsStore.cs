@@ -27,9 +27,9 @@ public static class SettingsStore
         {
             try
             {
-                // A file holding the JSON literal null makes the deserializer return null, which
-                // would replace the defaults with null.
-                SetSettings(JsonConvert.DeserializeObject<AppSettings>(File.ReadAllText(filePath)));
+                // A file holding the JSON literal null makes the deserializer return null; the
+                // defaults then stay.
+                SetSettings(JsonConvert.DeserializeObject<AppSettings>(File.ReadAllText(filePath)) ?? GetSettings());
             }
             catch (Exception e)
             {

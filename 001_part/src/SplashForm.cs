@@ -28,9 +28,12 @@ public sealed class SplashForm : Form
 
     private void Form1_Paint(object sender, PaintEventArgs e)
     {
-        // A new Font is created on every paint and never disposed.
-        e.Graphics.DrawString(string.Format(ConstantData.LoadingScreenText, System.Reflection.Assembly.GetExecutingAssembly().GetName().Version),
-                new Font(ConstantData.LoadingScreenFont, 8), Brushes.Black, new Point(5, 2));
+        // The font made for this paint is released after it.
+        using (Font font = new Font(ConstantData.LoadingScreenFont, 8))
+        {
+            e.Graphics.DrawString(string.Format(ConstantData.LoadingScreenText, System.Reflection.Assembly.GetExecutingAssembly().GetName().Version),
+                    font, Brushes.Black, new Point(5, 2));
+        }
 
     }
 
