@@ -123,7 +123,8 @@ namespace BelreTo.Forms
         case (int)WM_MOUSEMOVE:
           Size formSize = this.Size;
           Point screenPoint = new Point(m.LParam.ToInt32());
-          Point clientPos = this.PointToClient(screenPoint);
+          // WM_NCHITTEST gives screen coordinates, WM_MOUSEMOVE client ones.
+          Point clientPos = m.Msg == (int)WM_NCHITTEST ? this.PointToClient(screenPoint) : screenPoint;
           // Corner boxes are 10x10 and edge boxes span the gap between them (length minus 20), so
           // no two boxes overlap. For 800x450, HTBOTTOM covers x 10..789 and y 440..449.
           Dictionary<uint, Rectangle> boxes = new Dictionary<uint, Rectangle>();
@@ -141,10 +142,10 @@ namespace BelreTo.Forms
             // them.
             if (hitBox.Value.Contains(clientPos) && !IsFixedDialog())
             {
-              // Returning an HT edge code makes Windows run its own resize loop, and the message
-              // is not passed on to the base.
+              // Returning an HT edge code makes Windows run its own resize loop, and the hit test
+              // is not passed on to the base; a mouse move always is.
               m.Result = (IntPtr)hitBox.Key;
-              handled = true;
+              handled = m.Msg == (int)WM_NCHITTEST;
               break;
             }
           }
@@ -159,7 +160,10 @@ namespace BelreTo.Forms
       e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
       e.Graphics.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
       e.Graphics.FillRectangle(Brushes.Red, 0, 0, this.Width, this.Height);
-      e.Graphics.DrawRectangle(new Pen(style.GetControlHighlightColor(), 3f), 1, 1, this.Width - 3, this.Height - 3);
+      using (Pen pen = new Pen(style.GetControlHighlightColor(), 3f))
+      {
+        e.Graphics.DrawRectangle(pen, 1, 1, this.Width - 3, this.Height - 3);
+      }
     }
     #region Events
     /// <summary>
