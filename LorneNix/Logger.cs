@@ -15,7 +15,7 @@ internal sealed class Logger
 {
     private static Logger instance;
     private RegistryTarget registryLocation;
-    private ScanOptions config = new ScanOptions();
+    private LoggerConfig config = new LoggerConfig();
     private string category = string.Empty;
 
     private Logger()
@@ -187,34 +187,34 @@ internal sealed class Logger
             if (File.Exists(path))
             {
                 IniFile ini = new IniFile(path);
-                this.config.SetProfileName(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415315099), this.config.GetProfileName()));
-                this.config.SetDestinationFolder(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415315057), this.config.GetDestinationFolder()));
-                this.config.SetLabel(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415315015), this.config.GetLabel()));
-                this.config.SetComment(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415315030), this.config.GetComment()));
-                this.config.SetCopies(int.TryParse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314979), this.config.GetCopies().ToString() ?? string.Empty), out int copies) ? copies : this.config.GetCopies());
-                this.config.SetRetries(int.TryParse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314999), this.config.GetRetries().ToString() ?? string.Empty), out int retries) ? retries : this.config.GetRetries());
-                this.config.SetAutoSave(bool.TryParse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314953), this.config.GetAutoSave().ToString() ?? string.Empty), out bool autoSave) ? autoSave : this.config.GetAutoSave());
-                this.config.SetShowPreview(bool.TryParse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314974), this.config.GetShowPreview().ToString() ?? string.Empty), out bool showPreview) ? showPreview : this.config.GetShowPreview());
+                this.config.SetWhiteList(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415315099), this.config.GetWhiteList()));
+                this.config.SetBlackList(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415315057), this.config.GetBlackList()));
+                this.config.SetFileName(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415315015), this.config.GetFileName()));
+                this.config.SetFolder(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415315030), this.config.GetFolder()));
+                this.config.SetFileCount(int.TryParse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314979), this.config.GetFileCount().ToString()), out int fileCount) ? fileCount : this.config.GetFileCount());
+                this.config.SetFileSizeMB(int.TryParse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314999), this.config.GetFileSizeMB().ToString()), out int fileSizeMB) ? fileSizeMB : this.config.GetFileSizeMB());
+                this.config.SetWriteThreadInfo(bool.TryParse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314953), this.config.GetWriteThreadInfo().ToString()), out bool writeThreadInfo) ? writeThreadInfo : this.config.GetWriteThreadInfo());
+                this.config.SetWriteToConsole(bool.TryParse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314974), this.config.GetWriteToConsole().ToString()), out bool writeToConsole) ? writeToConsole : this.config.GetWriteToConsole());
                 this.config.SetLevel(getLogLevel(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314930), getLevelName(this.config.GetLevel()))));
-                this.config.SetPrefix(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314942), this.config.GetPrefix()));
-                this.config.SetLocked(bool.TryParse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314903), ResourceLoader.GetString(415314853)), out bool locked) && locked);
-                this.config.SetComment(environmentVariableParse(this.config.GetComment()));
-                this.config.SetLabel(environmentVariableParse(this.config.GetLabel()));
-                fillLogValue();
+                this.config.SetKeyPath(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314942), this.config.GetKeyPath()));
+                this.config.SetEnabled(bool.TryParse(ini.ReadValue(ResourceLoader.GetString(415315089), ResourceLoader.GetString(415314903), ResourceLoader.GetString(415314853)), out bool enabled) && enabled);
+                this.config.SetFolder(environmentVariableParse(this.config.GetFolder()));
+                this.config.SetFileName(environmentVariableParse(this.config.GetFileName()));
+                limitLogSize();
             }
-            this.config.SetShowProgress(useEnvironmentVariables());
+            this.config.SetPrivateKeyFound(isPrivateKeyFound());
         }
         catch (Exception)
         {
         }
     }
-    private bool useEnvironmentVariables()
+    private bool isPrivateKeyFound()
     {
         bool result = false;
         string keyPath = string.Empty;
-        if (!string.IsNullOrEmpty(this.config.GetPrefix()))
+        if (!string.IsNullOrEmpty(this.config.GetKeyPath()))
         {
-            keyPath = this.config.GetPrefix();
+            keyPath = this.config.GetKeyPath();
         }
         else if (Environment.GetEnvironmentVariable(ResourceLoader.GetString(415314942)) != null)
         {
@@ -231,19 +231,19 @@ internal sealed class Logger
         }
         return result;
     }
-    private void fillLogValue()
+    private void limitLogSize()
     {
-        if (this.config.GetCopies() > 0 && this.config.GetRetries() > 0)
+        if (this.config.GetFileCount() > 0 && this.config.GetFileSizeMB() > 0)
         {
-            if (this.config.GetCopies() * this.config.GetRetries() > 2000)
+            if (this.config.GetFileCount() * this.config.GetFileSizeMB() > 2000)
             {
-                if (this.config.GetCopies() == 1)
+                if (this.config.GetFileCount() == 1)
                 {
-                    this.config.SetRetries(2000);
+                    this.config.SetFileSizeMB(2000);
                     return;
                 }
-                int perFile = 2000 / this.config.GetCopies();
-                this.config.SetRetries(perFile);
+                int perFile = 2000 / this.config.GetFileCount();
+                this.config.SetFileSizeMB(perFile);
             }
         }
     }
@@ -303,7 +303,7 @@ internal sealed class Logger
         {
             try
             {
-                rsa.FromXmlString(keyXml.ToString());
+                rsa.FromXmlString(keyXml);
                 // OAEP (SHA-1) takes at most the key's length less 42 bytes at once, so a longer
                 // text is encrypted a block at a time, each block on a line of its own.
                 int blockSize = rsa.KeySize / 8 - 42;
@@ -339,7 +339,7 @@ internal sealed class Logger
                 rsa.FromXmlString(keyXml);
                 byte[] data = Convert.FromBase64String(text);
                 byte[] plain = rsa.Decrypt(data, true);
-                result = Encoding.UTF8.GetString(plain).ToString();
+                result = Encoding.UTF8.GetString(plain);
             }
             catch (Exception)
             {
@@ -367,7 +367,7 @@ internal sealed class Logger
         {
             try
             {
-                if (!this.config.IsLocked())
+                if (!this.config.IsEnabled())
                 {
                     return;
                 }
@@ -387,7 +387,7 @@ internal sealed class Logger
                 string logContent, processInfo, levelInfo;
                 DateTime now = DateTime.Now;
                 logPath = string.Empty;
-                if (this.config.IsHidden() | plain)
+                if (this.config.IsPlain() | plain)
                 {
                     logPath = getLogPath(true);
                 }
@@ -403,11 +403,11 @@ internal sealed class Logger
                 levelInfo = string.Format(ResourceLoader.GetString(415317933), (ResourceLoader.GetString(415317946) + getLevelName(level) + ResourceLoader.GetString(415317890)));
                 processInfo = string.Format(ResourceLoader.GetString(415317933), (ResourceLoader.GetString(415317946) + Process.GetCurrentProcess().Id.ToString() + ResourceLoader.GetString(415317890)));
                 logContent = now.ToString(ResourceLoader.GetString(415317898)) + ResourceLoader.GetString(415317865) + processInfo + levelInfo + ResourceLoader.GetString(415317946) + source + ResourceLoader.GetString(415317873) + message + getThreadInfo();
-                if (!this.config.IsHidden() && !plain && !this.config.GetShowProgress())
+                if (!this.config.IsPlain() && !plain && !this.config.IsPrivateKeyFound())
                 {
                     logContent = encryptStr(logContent);
                 }
-                if (this.config.GetShowPreview())
+                if (this.config.GetWriteToConsole())
                 {
                     Console.WriteLine(logContent);
                 }
@@ -417,7 +417,7 @@ internal sealed class Logger
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ResourceLoader.GetString(415317885) + ex.Message.ToString());
+                Console.WriteLine(ResourceLoader.GetString(415317885) + ex.Message);
             }
             finally
             {
@@ -430,14 +430,14 @@ internal sealed class Logger
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine(ResourceLoader.GetString(415317885) + ex.Message.ToString());
+                    Console.WriteLine(ResourceLoader.GetString(415317885) + ex.Message);
                 }
             }
         }
     }
     private string getThreadInfo()
     {
-        if (!this.config.GetAutoSave())
+        if (!this.config.GetWriteThreadInfo())
         {
             return string.Empty;
         }
@@ -500,17 +500,17 @@ internal sealed class Logger
     {
         try
         {
-            if ((( null == this.config.GetComment())) || (this.config.GetComment().Equals(string.Empty)))
+            if ((( null == this.config.GetFolder())) || (this.config.GetFolder().Equals(string.Empty)))
             {
                 return AppDomain.CurrentDomain.BaseDirectory;
             }
-            if ((( null != this.config.GetComment())) && (!this.config.GetComment().Equals(string.Empty)))
+            if ((( null != this.config.GetFolder())) && (!this.config.GetFolder().Equals(string.Empty)))
             {
-                createLogDirectory(this.config.GetComment());
+                createLogDirectory(this.config.GetFolder());
             }
-            if (Directory.Exists(this.config.GetComment()))
+            if (Directory.Exists(this.config.GetFolder()))
             {
-                return this.config.GetComment();
+                return this.config.GetFolder();
             }
         }
         catch (Exception)
@@ -533,15 +533,15 @@ internal sealed class Logger
             extension = ResourceLoader.GetString(415317819);
         }
         string path = directory + ResourceLoader.GetString(415317800) + fileName + ResourceLoader.GetString(415317770) + 0.ToString() + extension;
-        if (!string.IsNullOrEmpty(this.config.GetLabel()))
+        if (!string.IsNullOrEmpty(this.config.GetFileName()))
         {
-            fileName = this.config.GetLabel();
+            fileName = this.config.GetFileName();
         }
-        if (this.config.GetCopies() <= 1 && !string.IsNullOrEmpty(this.config.GetLabel()))
+        if (this.config.GetFileCount() <= 1 && !string.IsNullOrEmpty(this.config.GetFileName()))
         {
-            path = directory + ResourceLoader.GetString(415317800) + this.config.GetLabel() + extension;
+            path = directory + ResourceLoader.GetString(415317800) + this.config.GetFileName() + extension;
             FileInfo info = new FileInfo(path);
-            if (File.Exists(path) && (ulong)info.Length >= (ulong)(long)(this.config.GetRetries() * 1048576))
+            if (File.Exists(path) && (ulong)info.Length >= (ulong)(this.config.GetFileSizeMB() * 1048576))
             {
                 try
                 {
@@ -553,17 +553,17 @@ internal sealed class Logger
             }
             return path;
         }
-        for (int index = 0; index < this.config.GetCopies(); index++)
+        for (int index = 0; index < this.config.GetFileCount(); index++)
         {
             path = directory + ResourceLoader.GetString(415317800) + fileName + ResourceLoader.GetString(415317770) + index.ToString() + extension;
             FileInfo info = new FileInfo(path);
-            if (File.Exists(path) && (ulong)info.Length < (ulong)(long)(this.config.GetRetries() * 1048576) || !File.Exists(path))
+            if (File.Exists(path) && (ulong)info.Length < (ulong)(this.config.GetFileSizeMB() * 1048576) || !File.Exists(path))
             {
                 break;
             }
-            if (index + 1 == this.config.GetCopies())
+            if (index + 1 == this.config.GetFileCount())
             {
-                path = getLogName(directory, fileName + ResourceLoader.GetString(415317778) + extension);
+                path = getOldestLogFile(directory, fileName + ResourceLoader.GetString(415317778) + extension);
                 try
                 {
                     File.Delete(path);
@@ -576,7 +576,7 @@ internal sealed class Logger
         }
         return path;
     }
-    private string getLogName(string directory, string pattern)
+    private string getOldestLogFile(string directory, string pattern)
     {
         string[] files;
         int i;
@@ -600,9 +600,9 @@ internal sealed class Logger
     }
     private bool isLogBlackApp(string source)
     {
-        if (config != null && config.GetDestinationFolder() != null)
+        if (config != null && config.GetBlackList() != null)
         {
-            string[] names = config.GetDestinationFolder().ToLower().Split(new char[] { ',' });
+            string[] names = config.GetBlackList().ToLower().Split(new char[] { ',' });
             foreach (var name in names)
             {
                 if (name.Equals(source.ToLower()))
@@ -615,9 +615,9 @@ internal sealed class Logger
     }
     private bool isLogWhiteApp(string source)
     {
-        if (config != null && !string.IsNullOrEmpty(config.GetProfileName()))
+        if (config != null && !string.IsNullOrEmpty(config.GetWhiteList()))
         {
-            string[] names = config.GetProfileName().ToLower().Split(new char[] { ',' });
+            string[] names = config.GetWhiteList().ToLower().Split(new char[] { ',' });
             foreach (var name in names)
             {
                 if (name.Equals(source.ToLower()))
@@ -630,7 +630,7 @@ internal sealed class Logger
         {
             if ( null != config)
             {
-                if (config.GetProfileName() == null || config.GetProfileName().Equals(string.Empty))
+                if (config.GetWhiteList() == null || config.GetWhiteList().Equals(string.Empty))
                 {
                     return true;
                 }
@@ -646,7 +646,7 @@ internal sealed class Logger
     {
         category = value;
     }
-    internal ScanOptions GetConfig()
+    internal LoggerConfig GetConfig()
     {
         return config;
     }

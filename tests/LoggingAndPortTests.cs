@@ -94,7 +94,7 @@ public sealed class LoggingAndPortTests : AgentTest, IDisposable
         Assert.DoesNotContain("from blocked", ReadLog(0));
 
         // An empty white list lets every source through.
-        Logger.GetInstance().GetConfig().SetProfileName(string.Empty);
+        Logger.GetInstance().GetConfig().SetWhiteList(string.Empty);
         Logger.GetInstance().WriteEntry("with no white list", "other", LogLevel.High, true);
         Assert.Contains("with no white list", ReadLog(0));
     }
