@@ -6,7 +6,7 @@ using TwainScanning;
 using TwainScanning.NativeStructs;
 
 /// <summary>
-/// Answers the page's questions about the TWAIN sources. Capability names are the ScanSettings2
+/// Answers the page's questions about the TWAIN sources. Capability names are the TwainProperties
 /// property names, which TwCap shares.
 /// </summary>
 public static class DeviceService
@@ -52,17 +52,17 @@ public static class DeviceService
     }
 
     /// <summary>
-    /// The source's current (or, ignoring them, default) values as ScanSettings2 JSON, without
+    /// The source's current (or, ignoring them, default) values as TwainProperties JSON, without
     /// the capabilities it does not have.
     /// </summary>
     public static string GetCapabilitiesAsJSON(string deviceName, bool ignoreCurrentValues, bool indented)
     {
         var source = DataSourceManager.OpenSource(deviceName);
-        var settings = new ScanSettings2();
+        var settings = new TwainProperties();
         foreach (TwCap cap in source.SupportedCaps)
         {
             var capability = source.GetCapability(cap);
-            typeof(ScanSettings2).GetProperty(cap.ToString())
+            typeof(TwainProperties).GetProperty(cap.ToString())
                                  .SetValue(settings, ignoreCurrentValues ? capability.DefaultValue : capability.CurrentValue);
         }
         return JsonConvert.SerializeObject(settings,

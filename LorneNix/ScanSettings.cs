@@ -18,7 +18,7 @@ public sealed class ScanSettings
     private string scanFormatType;
     private CompressionType tiffCompression;
     private PdfProtection pdfProtection;
-    private ScanSettings2 twProperties;
+    private TwainProperties twProperties;
     private string downloadMode;
     private ScanFileSettings scannedFileSettings;
     private string deviceName;
@@ -35,7 +35,7 @@ public sealed class ScanSettings
     public string ScanFormatType { get => scanFormatType; set => scanFormatType = value; }
     public CompressionType TiffCompression { get => tiffCompression; set => tiffCompression = value; }
     public PdfProtection PdfProtection { get => pdfProtection; set => pdfProtection = value; }
-    public ScanSettings2 TwainProps { get => twProperties; set => twProperties = value; }
+    public TwainProperties TwainProps { get => twProperties; set => twProperties = value; }
     public string DownloadMode { get => downloadMode; set => downloadMode = value; }
     public ScanFileSettings ScannedFileSettings { get => scannedFileSettings; set => scannedFileSettings = value; }
     public string DeviceName { get => deviceName; set => deviceName = value; }

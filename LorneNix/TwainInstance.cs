@@ -39,7 +39,7 @@ public sealed class TwainInstance
         if (settings.TwainProps == null)
             return;
 
-        foreach (var property in typeof(ScanSettings2).GetProperties())
+        foreach (var property in typeof(TwainProperties).GetProperties())
         {
             var value = property.GetValue(settings.TwainProps);
             TwCap cap;

@@ -8,7 +8,7 @@ using TwainScanning.NativeStructs;
 /// the JSON key that callers send and breaks existing requests.
 /// </summary>
 [JsonObject]
-public sealed class ScanSettings2
+public sealed class TwainProperties
 {
     /// <summary>
     /// Array-typed settings carry a list of values. A null array means not given, which is
