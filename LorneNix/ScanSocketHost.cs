@@ -56,7 +56,7 @@ public static class ScanSocketHost
                     !NetPortTools.IsPortOwnedByCurrentSession
                             (webSocketServer.Port, socket.ConnectionInfo.ClientPort))
                 {
-                    // Closing here returns before AddConnections, so a rejected socket never gets
+                    // Closing here returns before AddConnection, so a rejected socket never gets
                     // a session entry.
                     socket.Close();
                     Console.WriteLine("Untrusted connection has been rejected");
@@ -64,8 +64,8 @@ public static class ScanSocketHost
                 }
 
                 // The socket must be registered before any message arrives, because every handler
-                // below looks its session up with GetConnections(socket).
-                SessionManager.AddConnections(socket);
+                // below looks its session up with GetConnection(socket).
+                SessionManager.AddConnection(socket);
                 ClientMessenger.IsAlive(socket);
 
                 Console.WriteLine("Connected. Total of Connections = " + SessionManager.CountConnections().ToString());
@@ -74,7 +74,7 @@ public static class ScanSocketHost
             socket.OnClose = () =>
             {
                 Console.WriteLine("Closed");
-                SessionManager.RemoveConnections(socket);
+                SessionManager.RemoveConnection(socket);
             };
 
             socket.OnError = (excep) =>
@@ -112,7 +112,7 @@ public static class ScanSocketHost
                                 DeviceService.ShowMessage("TWTWC15 - Template Loaded.", "TWTWC15 - Template Loaded.");
                             }
 
-                            SessionManager.GetConnections(socket)
+                            SessionManager.GetConnection(socket)
                                           .GetTwainInstance()
                                           .LoadConfiguration(new object[]
                                                              {
@@ -207,7 +207,7 @@ public static class ScanSocketHost
 
                             // This case has no try/catch, so an exception here is not reported to
                             // the page through ShowServerError.
-                            SessionManager.GetConnections(socket)
+                            SessionManager.GetConnection(socket)
                                           .GetTwainInstance()
                                           .SetCapabilities(messageModel);
                             break;
@@ -235,7 +235,7 @@ public static class ScanSocketHost
                                 // Filled by reference with limit information from the scan and
                                 // passed on in ScanFinished.
                                 var haveLimit = "";
-                                var resultImages = SessionManager.GetConnections(socket)
+                                var resultImages = SessionManager.GetConnection(socket)
                                                                  .GetTwainInstance()
                                                                  .GetLimitedFilesImage(messageModel.ScannedFileSettings, ref haveLimit);
 
@@ -305,14 +305,14 @@ public static class ScanSocketHost
                                 // same image files as a normal scan.
                                 if (messageModel.DownloadMode.Equals("singleFile"))
                                 {
-                                    paths = SessionManager.GetConnections(socket)
+                                    paths = SessionManager.GetConnection(socket)
                                                           .GetTwainInstance()
                                                           .GetLimitedFilesForDirectSend(messageModel.ScannedFileSettings, 
                                                                                         ref haveLimit);
                                 }
                                 else
                                 {
-                                    paths = SessionManager.GetConnections(socket)
+                                    paths = SessionManager.GetConnection(socket)
                                                           .GetTwainInstance()
                                                           .GetLimitedFilesImage(messageModel.ScannedFileSettings,
                                                                                 ref haveLimit);

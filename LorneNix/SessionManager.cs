@@ -10,7 +10,7 @@ public static class SessionManager
     private static readonly Dictionary<IWebSocketConnection, ClientConnection> connections = new Dictionary<IWebSocketConnection, ClientConnection>();
     private static readonly object syncRoot = new object();
 
-    public static void AddConnections(IWebSocketConnection socket)
+    public static void AddConnection(IWebSocketConnection socket)
     {
         lock (syncRoot)
         {
@@ -18,7 +18,7 @@ public static class SessionManager
         }
     }
 
-    public static void RemoveConnections(IWebSocketConnection socket)
+    public static void RemoveConnection(IWebSocketConnection socket)
     {
         lock (syncRoot)
         {
@@ -51,7 +51,7 @@ public static class SessionManager
         }
     }
 
-    public static ClientConnection GetConnections(IWebSocketConnection socket)
+    public static ClientConnection GetConnection(IWebSocketConnection socket)
     {
         lock (syncRoot)
         {
