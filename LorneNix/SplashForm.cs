@@ -9,7 +9,7 @@ using System.Windows.Forms;
 public sealed class SplashForm : Form
 {
     private IContainer components;
-    private System.Windows.Forms.Timer scanTimer = new System.Windows.Forms.Timer();
+    private System.Windows.Forms.Timer hideTimer = new System.Windows.Forms.Timer();
 
     public SplashForm()
     {
@@ -20,13 +20,13 @@ public sealed class SplashForm : Form
         ScanSocketHost.StartServer();
         // After five seconds the form is only hidden, not closed, so FormClosing and StopServer do
         // not run at that point. The timer stops itself so that it fires only once.
-        scanTimer.Tick += (object sender, EventArgs e) => { this.Hide(); scanTimer.Stop(); };
-        scanTimer.Interval = 5000;
-        this.Paint += Form1_Paint;
-        scanTimer.Start();
+        hideTimer.Tick += (object sender, EventArgs e) => { this.Hide(); hideTimer.Stop(); };
+        hideTimer.Interval = 5000;
+        this.Paint += SplashForm_Paint;
+        hideTimer.Start();
     }
 
-    private void Form1_Paint(object sender, PaintEventArgs e)
+    private void SplashForm_Paint(object sender, PaintEventArgs e)
     {
         // The font made for this paint is released after it.
         using (Font font = new Font(ConstantData.LoadingScreenFont, 8))
