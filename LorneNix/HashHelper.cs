@@ -7,10 +7,10 @@ internal sealed class HashHelper
 {
     internal static uint ComputeHash(String str)
     {
-        uint crc = 0;
+        uint hash = 0;
         if (str != null)
         {
-            crc = 0x811C9DC5;
+            hash = 0x811C9DC5;
 
             // The multiply is meant to wrap modulo 2^32, so unchecked keeps it from throwing under
             // checked builds.
@@ -18,11 +18,11 @@ internal sealed class HashHelper
             {
                 for (int i = 0; i < str.Length; i++)
                 {
-                    crc = ((uint)str[i] ^ crc) * 0x01000193;
+                    hash = ((uint)str[i] ^ hash) * 0x01000193;
 
                 }
             }
         }
-        return crc;
+        return hash;
     }
 }

@@ -42,9 +42,9 @@ internal sealed class IniFile
     /// </summary>
     /// <param name="Section"></param>
     /// <param name="Key"></param>
-    /// <param name="Value"></param>
+    /// <param name="DefaultValue"></param>
     /// <returns></returns>
-    public string ReadValue(string Section, string Key, string Value)
+    public string ReadValue(string Section, string Key, string DefaultValue)
     {
         StringBuilder returnValue = new StringBuilder(1024);
         if (0 < GetPrivateProfileString(Section, Key, string.Empty, returnValue, 1024, this.filePath))
@@ -53,7 +53,7 @@ internal sealed class IniFile
         }
         else
         {
-            return Value;
+            return DefaultValue;
         }
     }
 }
